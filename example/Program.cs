@@ -111,8 +111,10 @@ public class Demo
     {
         List<string> words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).ToList();
         int frames = 1;
-        if (words.Count > 0 && int.TryParse(words[0], out frames)) words.RemoveAt(0);
-        else frames = 1;
+        if (words.Count > 0 && int.TryParse(words[0], out int n)) {
+            frames = n;
+            words.RemoveAt(0);
+        }
         Dictionary<string, float> actions = new Dictionary<string, float>();
         foreach (string[] w in words.Select(w => w.Split('=')))
             actions[w[0]] = w.Length > 1 && float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float v) ? v : 1;
