@@ -42,12 +42,12 @@ public class JobTests
 
         d.Run("60 MoveHorizontal=1");
         Assert.Equal(90, d.player.transform.eulerAngles.y, 1);
-        Assert.Equal(90, d.player.facingAngle, 2);
+        Assert.Equal(90, d.player.facingAngle, 3);
 
         float x = d.player.transform.position.x;
         d.Run("30 MoveVertical=-1");
         Assert.True(d.player.transform.position.x < x - 2);
-        Assert.Equal(180, d.player.facingAngle, 2);
+        Assert.Equal(180, d.player.facingAngle, 3);
     }
 
     [Fact]
