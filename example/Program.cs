@@ -19,7 +19,7 @@ public class Demo
     public readonly SpriteController sprites;
     public readonly BillboardScript billboard;
     public readonly MenuTransition menu;
-    public readonly GameObject reticle, lampLight, wall;
+    public readonly GameObject reticle, lampLight;
     public readonly Transform doorPivot;
     public readonly IOComponent switchNode, button, lamp, door, redNode;
 
@@ -60,8 +60,7 @@ public class Demo
         menu.player = player;
         menu.endPos = new Vector3(0, 6.5f, -3);
 
-        wall = Make("Wall", new Vector3(-3, 2, 0), new Vector3(0.5f, 4, 4));
-        wall.layer = 9;
+        Make("Wall", new Vector3(-3, 2, 0), new Vector3(0.5f, 4, 4)).layer = 9;
 
         switchNode = Node<IOComponent>("Switch", -6, IOComponent.IO.Output);
         switchNode.useTrigger = true;
