@@ -103,12 +103,12 @@ public class IOComponent : MonoBehaviour
     /// single incoming partner. The empty catches absorb a missing previous link.
     /// </summary>
     void SendConnect(IOComponent connection) {
-        try { sendCurrent.lineRenderer.enabled = false; sendCurrent.receivedCurrent = null; } catch {}
+        try { lineRenderer.enabled = false; sendCurrent.receivedCurrent = null; } catch {}
         sendCurrent = connection;
 
-        // The node already feeding the target loses its outgoing link, since the target can hold
-        // only one incoming link.
-        try { connection.receivedCurrent.sendCurrent = null; } catch {}
+        // The node already feeding the target loses its outgoing link and its cable, since the
+        // target can hold only one incoming link.
+        try { connection.receivedCurrent.lineRenderer.enabled = false; connection.receivedCurrent.sendCurrent = null; } catch {}
         connection.receivedCurrent = this;
 
         lineRenderer.enabled = true;
@@ -120,15 +120,16 @@ public class IOComponent : MonoBehaviour
     }
 
     /// <summary>
-    /// Mirror of SendConnect; the cable belongs to the sender, so this node only resets its own
-    /// start point.
+    /// Mirror of SendConnect; the cable belongs to the sender, so the sender's cable is shown and
+    /// this node only resets its own start point.
     /// </summary>
     void ReceiveConnect(IOComponent connection) {
-        try { receivedCurrent.sendCurrent = null; } catch {}
+        try { receivedCurrent.lineRenderer.enabled = false; receivedCurrent.sendCurrent = null; } catch {}
         receivedCurrent = connection;
 
         try { connection.sendCurrent.receivedCurrent = null; } catch {}
         connection.sendCurrent = this;
+        connection.lineRenderer.enabled = true;
 
         if (!!lrPoint) {
             lineRenderer.SetPosition(0, lrPoint.position);

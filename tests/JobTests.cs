@@ -131,6 +131,14 @@ public class JobTests
         Assert.Same(d.door, d.button.sendCurrent);
         Assert.False(d.player.currentlyInteracting);
 
+        // Wired from the input end, the sender's cable shows.
+        d.Run("Interact");
+        d.Run("64 MoveHorizontal=-1 Interact");
+        d.Run("");
+        Assert.Same(d.door, d.button.sendCurrent);
+        Assert.True(d.button.lineRenderer.enabled);
+        d.Run("64 MoveHorizontal=1");
+
         d.Run("Interact");
         d.Run("22 MoveHorizontal=1 Interact");
         d.Run("");
