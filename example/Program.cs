@@ -32,7 +32,7 @@ public class Demo
         p.AddComponent<Rigidbody>();
         player = p.AddComponent<PlayerScript>();
         player.active = false;
-        player.playerSpeed = 300;
+        player.playerSpeed = 5;
         player.rotSpeed = 90;
         Transform head = Make("Head", new Vector3(0, 1.6f, 0), parent: p).transform;
         Transform target = Make("Target", new Vector3(0, 1.5f, 0), parent: p).transform;

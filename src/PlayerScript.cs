@@ -55,12 +55,12 @@ public class PlayerScript : MonoBehaviour
             if (currentControlState == ControlStates.ThirdPerson) {
                 // The vertical axis drives forward and back along the facing direction, and the
                 // horizontal axis turns the body.
-                Vector3 move = transform.forward * player.GetAxis("MoveVertical") * playerSpeed * Time.deltaTime;
+                Vector3 move = transform.forward * player.GetAxis("MoveVertical") * playerSpeed;
                 transform.rotation *= Quaternion.Euler(new Vector3(0, player.GetAxis("MoveHorizontal") * rotSpeed * Time.deltaTime, 0));
 
-                // Velocity is set directly, so in first person any earlier velocity stays as it
-                // was.
-                rb.velocity = move;
+                // Velocity is set directly, in units per second, and keeps its vertical part so
+                // gravity still acts; in first person any earlier velocity stays as it was.
+                rb.velocity = new Vector3(move.x, rb.velocity.y, move.z);
 
                 // The constant converts radians to degrees; Atan2 gives -180..180, and the wrap
                 // maps it into 0..360.

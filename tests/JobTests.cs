@@ -48,6 +48,12 @@ public class JobTests
         d.Run("30 MoveVertical=-1");
         Assert.True(d.player.transform.position.x < x - 2);
         Assert.Equal(180, d.player.facingAngle, 3);
+
+        // Speed is per second, not per frame, and walking keeps a fall's vertical velocity.
+        Rigidbody rb = d.player.gameObject.GetComponent<Rigidbody>();
+        rb.velocity = -Vector3.up;
+        d.Run("MoveVertical=1");
+        Near(d.player.transform.forward * d.player.playerSpeed - Vector3.up, rb.velocity, 0.001f);
     }
 
     [Fact]
