@@ -133,6 +133,12 @@ public class PlayerScript : MonoBehaviour
 
             if (player.GetButtonDown("ToggleCrosslink")) {
                 Debug.Log("TOGGLING CROSSLINK");
+                // A drag in progress ends with the view: its line hides and the lock lifts.
+                if (currentlyInteracting) {
+                    LineRender_currentInteract.enabled = false;
+                    currentIOInteracting = null;
+                    currentlyInteracting = false;
+                }
                 ToggleControlState();
                 switchState = false;
             }
