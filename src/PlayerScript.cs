@@ -64,7 +64,7 @@ public class PlayerScript : MonoBehaviour
 
                 // The constant converts radians to degrees; Atan2 gives -180..180, and the wrap
                 // maps it into 0..360.
-                facingAngle = Mathf.Atan2(player.GetAxis("MoveHorizontal"), player.GetAxis("MoveVertical")) * 57.29578f;
+                facingAngle = Mathf.Atan2(player.GetAxis("MoveHorizontal"), player.GetAxis("MoveVertical")) * Mathf.Rad2Deg;
                 if (facingAngle > 360) facingAngle -= 360;
                 if (facingAngle < 0) facingAngle += 360;
             } else if (currentControlState == ControlStates.FirstPerson) {
