@@ -24,9 +24,8 @@ public class IOComponent : MonoBehaviour
 
     private void Awake() {
         lineRenderer = gameObject.GetComponent<LineRenderer>();
-        // The double negation uses Unity's object-to-bool test, which is false for destroyed
-        // objects as well as null.
-        if (!!lrPoint) {
+        // Unity's object-to-bool test is false for destroyed objects as well as null.
+        if (lrPoint) {
             lineRenderer.SetPosition(0, lrPoint.position);
         } else {
             lineRenderer.SetPosition(0, transform.position);
@@ -34,7 +33,7 @@ public class IOComponent : MonoBehaviour
 
         lineRenderer.enabled = false;
 
-        if (useTrigger && !!triggerVolume) {
+        if (useTrigger && triggerVolume) {
             triggerVolume.connection = this;
         }
     }
@@ -44,23 +43,23 @@ public class IOComponent : MonoBehaviour
     /// to follow moving nodes.
     /// </summary>
     public virtual void Update() {
-        if (!!lrPoint) {
+        if (lrPoint) {
             lineRenderer.SetPosition(0, lrPoint.position);
         } else {
             lineRenderer.SetPosition(0, transform.position);
         }
 
-        if (!!sendCurrent) {
+        if (sendCurrent) {
             Debug.DrawLine(transform.position, sendCurrent.transform.position, Color.green);
 
-            if (!!sendCurrent.lrPoint) {
+            if (sendCurrent.lrPoint) {
                 lineRenderer.SetPosition(1, sendCurrent.lrPoint.position);
             } else {
                 lineRenderer.SetPosition(1, sendCurrent.transform.position);
             }
         }
 
-        if (!!receivedCurrent) {
+        if (receivedCurrent) {
             Debug.DrawLine(transform.position + (Vector3.up * 0.1f), receivedCurrent.transform.position + (Vector3.up * 0.1f), Color.blue);
         }
     }
@@ -112,7 +111,7 @@ public class IOComponent : MonoBehaviour
         connection.receivedCurrent = this;
 
         lineRenderer.enabled = true;
-        if (!!connection.lrPoint) {
+        if (connection.lrPoint) {
             lineRenderer.SetPosition(1, connection.lrPoint.position);
         } else {
             lineRenderer.SetPosition(1, connection.transform.position);
@@ -131,7 +130,7 @@ public class IOComponent : MonoBehaviour
         connection.sendCurrent = this;
         connection.lineRenderer.enabled = true;
 
-        if (!!lrPoint) {
+        if (lrPoint) {
             lineRenderer.SetPosition(0, lrPoint.position);
         } else {
             lineRenderer.SetPosition(0, transform.position);
@@ -162,7 +161,7 @@ public class IOComponent : MonoBehaviour
     /// without end.
     /// </summary>
     public void SendSignal() {
-        if (!!sendCurrent) {
+        if (sendCurrent) {
             Debug.Log("Sending Signal from " + gameObject.name + " to " + sendCurrent.gameObject.name);
             Debug.DrawRay(transform.position, -Vector3.right * 2, Color.red, 0.5f);
             sendCurrent.ReceivedSignal();

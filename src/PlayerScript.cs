@@ -83,7 +83,7 @@ public class PlayerScript : MonoBehaviour
 
                             //Raycast hit
                             LineRender_currentInteract = ioHit.transform.gameObject.GetComponent<LineRenderer>();
-                            if (!!currentIOInteracting.lrPoint) {
+                            if (currentIOInteracting.lrPoint) {
                                 LineRender_currentInteract.SetPosition(0, currentIOInteracting.lrPoint.position);
                             } else {
                                 LineRender_currentInteract.SetPosition(0, currentIOInteracting.transform.position);
@@ -190,7 +190,7 @@ public class PlayerScript : MonoBehaviour
         foreach (GameObject o in GameObject.FindGameObjectsWithTag("IOobject")) {
             IOComponent c = o.GetComponent<IOComponent>();
             if (c.io == IOComponent.IO.All || c.io == IOComponent.IO.Output) {
-                if (!!c.sendCurrent) {
+                if (c.sendCurrent) {
                     c.lineRenderer.enabled = state;
                 }
             }
