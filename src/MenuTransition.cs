@@ -15,7 +15,7 @@ public class MenuTransition : MonoBehaviour
     bool transitioning = false;
 
     Vector3 targetPosition;
-    bool hasTransitioneAlready = false;
+    bool hasTransitionedAlready = false;
 
     void Awake()
     {
@@ -27,7 +27,7 @@ public class MenuTransition : MonoBehaviour
     void Update()
     {
         // The flag makes any button start the slide only once.
-        if (player.player.GetButtonDown("AnyButton") && !hasTransitioneAlready)
+        if (player.player.GetButtonDown("AnyButton") && !hasTransitionedAlready)
             BeginTransition();
 
         if (transitioning) {
@@ -53,6 +53,6 @@ public class MenuTransition : MonoBehaviour
         // Player input is enabled as soon as the slide begins, not when it ends.
         player.active = true;
 
-        hasTransitioneAlready = true;
+        hasTransitionedAlready = true;
     }
 }

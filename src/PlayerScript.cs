@@ -212,14 +212,14 @@ public class PlayerScript : MonoBehaviour
         Vector3 CameraDirection = camera.forward;
         CameraDirection.y = 0.0f;
         Quaternion referentialShift = Quaternion.FromToRotation(Vector3.forward, CameraDirection);
-        Vector3 mooveDirection = referentialShift * stickDirection;
+        Vector3 moveDirection = referentialShift * stickDirection;
 
         // The sign of the cross product's y value tells left from right.
-        Vector3 axisSign = Vector3.Cross(mooveDirection, rootDirection);
+        Vector3 axisSign = Vector3.Cross(moveDirection, rootDirection);
 
         Debug.DrawRay(new Vector3(root.position.x, root.position.y + 2.0f, root.position.z), stickDirection, Color.blue);
 
-        float angle = Vector3.Angle(rootDirection, mooveDirection) * (axisSign.y >= 0 ? -1.0f : 1.0f);
+        float angle = Vector3.Angle(rootDirection, moveDirection) * (axisSign.y >= 0 ? -1.0f : 1.0f);
         // Scales the -180..180 angle to -1..1.
         angle /= 180;
 
